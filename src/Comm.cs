@@ -10,9 +10,7 @@ using System.Security.Principal;
 using System.Web;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Word;
-using SynapticEffect.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace eEditor

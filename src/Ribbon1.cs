@@ -8,7 +8,6 @@ namespace eEditor
     using System.Windows;
     using System.Windows.Forms;
     using System.Xml;
-    using Microsoft.VisualStudio.Tools.Applications.Runtime;
     using Microsoft.Office.Tools.Word;
     using Microsoft.Office.Tools.Ribbon;
     using Microsoft.Office.Interop.Word;

@@ -36,7 +36,7 @@ namespace eEditor
             // The converter is passed an empty fourth argument.
             strTemp += "\"\"";
             s.Arguments = strTemp;
-            s.WorkingDirectory = dll_addr + "\\";
+            s.WorkingDirectory = dll_addr.TrimEnd('\\');
 
             Globals.ThisAddIn.WriteLog("eCoreCmd.exe" + strTemp);
 
