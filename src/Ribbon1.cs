@@ -155,6 +155,7 @@ namespace eEditor
             if (SaveAsUI)
             {
                 //这里为了解决保存时弹出word内部错误的问题，采用线程方式，先保存出窗口，然后在进行文件操作处理
+                this.isinit = false;
                 Thread t = new Thread(new ParameterizedThreadStart(markcache)); //通过线程进行后台处理
                 t.SetApartmentState(ApartmentState.STA);
                 t.Start(Doc);
@@ -182,6 +183,7 @@ namespace eEditor
             if (Doc.FullName.IndexOf(@"\") > 0)
             {
                 Globals.ThisAddIn.WriteLog("Application_DocumentOpen");
+                this.isinit = false;
                 Thread t = new Thread(new ParameterizedThreadStart(markcache));
 
                 t.SetApartmentState(ApartmentState.STA);

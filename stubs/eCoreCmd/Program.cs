@@ -4,6 +4,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Xml;
 
 class Program
 {
@@ -19,7 +20,20 @@ class Program
         // calibre writes no AZW: such a book is written as MOBI and given the .azw name.
         bool azw = Path.GetExtension(output).ToLower() == ".azw";
         string target = azw ? Path.Combine(temp, Path.GetFileNameWithoutExtension(output) + ".mobi") : output;
-        ProcessStartInfo start = new ProcessStartInfo("ebook-convert", "\"" + input + "\" \"" + target + "\"") { UseShellExecute = false };
+        string arguments = "\"" + input + "\" \"" + target + "\"";
+        if (input.EndsWith(".opf"))
+        {
+            // calibre's OPF input passes over the OPF's cover meta, so the cover it names is handed on.
+            XmlDocument opf = new XmlDocument();
+            opf.Load(input);
+            XmlElement meta = (XmlElement)opf.SelectSingleNode("//*[local-name()='meta'][@name='cover']");
+            XmlElement item = meta == null ? null : (XmlElement)opf.SelectSingleNode("//*[local-name()='item'][@id='" + meta.GetAttribute("content") + "']");
+            if (item != null)
+            {
+                arguments += " --cover \"" + Path.Combine(Path.GetDirectoryName(input), item.GetAttribute("href")) + "\"";
+            }
+        }
+        ProcessStartInfo start = new ProcessStartInfo("ebook-convert", arguments) { UseShellExecute = false };
         start.EnvironmentVariables["TMPDIR"] = temp;
         Process convert = Process.Start(start);
         convert.WaitForExit();
