@@ -5,6 +5,11 @@ using Xunit;
 
 public class PublishTests
 {
+    public PublishTests()
+    {
+        Assert.NotNull(Host.Book);
+    }
+
     [Fact]
     public void Publish_EPUB_carries_the_chosen_cover_the_new_title_and_the_renamed_chapter()
     {

@@ -8,6 +8,11 @@ using Xunit;
 
 public class StartTests
 {
+    public StartTests()
+    {
+        Assert.NotNull(Host.Book);
+    }
+
     private static readonly string options = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/.WordMate/options.dat";
 
     [Fact]
