@@ -11,7 +11,8 @@ namespace eEditor.Properties
 
         private static Bitmap Load(string name)
         {
-            return new Bitmap(typeof(Resources).Assembly.GetManifestResourceStream(name));
+            // A copy: Mono's PictureBox draws no bitmap that is still read from its stream.
+            return new Bitmap(new Bitmap(typeof(Resources).Assembly.GetManifestResourceStream(name)));
         }
     }
 }
