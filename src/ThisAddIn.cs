@@ -13,6 +13,7 @@ namespace eEditor
         public LicenseOptions m_LicenseInfo = new LicenseOptions();
         public cache cche;
         private static readonly string settingsPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\.WordMate";
+        private static readonly string iniFile = settingsPath + "\\WordMate.ini";
 
         private void ThisAddIn_Startup(object sender, System.EventArgs e)
         {
@@ -29,7 +30,7 @@ namespace eEditor
         public string readIni(string section, string key)
         {
             string current = "";
-            foreach (string line in File.Exists(settingsPath + "\\WordMate.ini") ? File.ReadAllLines(settingsPath + "\\WordMate.ini") : new string[0])
+            foreach (string line in File.Exists(iniFile) ? File.ReadAllLines(iniFile) : new string[0])
             {
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
@@ -47,7 +48,7 @@ namespace eEditor
         {
             lock (settingsPath)
             {
-                List<string> lines = File.Exists(settingsPath + "\\WordMate.ini") ? File.ReadAllLines(settingsPath + "\\WordMate.ini").ToList() : new List<string>();
+                List<string> lines = File.Exists(iniFile) ? File.ReadAllLines(iniFile).ToList() : new List<string>();
                 int i = lines.IndexOf("[" + section + "]") + 1;
                 if (i == 0)
                 {
@@ -67,7 +68,7 @@ namespace eEditor
                     lines.Insert(i, key + "=" + value);
                 }
                 functions.CreateDirectory(settingsPath);
-                File.WriteAllLines(settingsPath + "\\WordMate.ini", lines);
+                File.WriteAllLines(iniFile, lines);
             }
         }
 

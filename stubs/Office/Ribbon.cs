@@ -40,7 +40,6 @@ namespace Microsoft.Office.Tools.Ribbon
         private string label;
         private bool enabled = true, visible = true;
         internal Control View;
-        public string Name { get; set; }
         public string Label { get => label; set { label = value; Sync(); } }
         public bool Enabled { get => enabled; set { enabled = value; Sync(); } }
         public bool Visible { get => visible; set { visible = value; Sync(); } }
@@ -75,7 +74,6 @@ namespace Microsoft.Office.Tools.Ribbon
     {
         private Image image;
         public Image Image { get => image; set { image = value; Sync(); } }
-        public bool ShowImage { get; set; }
         public string ScreenTip { get; set; }
         public string SuperTip { get; set; }
         public event RibbonControlEventHandler Click;

@@ -10,9 +10,9 @@ using System.Text.RegularExpressions;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public enum WdViewType { wdNormalView = 1, wdPrintView = 3, wdReadingView = 7 }
-    public enum WdSaveFormat { wdFormatHTML = 8, wdFormatFilteredHTML = 10, wdFormatPDF = 17 }
-    public enum WdSaveOptions { wdDoNotSaveChanges = 0, wdSaveChanges = -1 }
+    public enum WdViewType { wdPrintView = 3, wdReadingView = 7 }
+    public enum WdSaveFormat { wdFormatText = 2, wdFormatHTML = 8, wdFormatFilteredHTML = 10, wdFormatPDF = 17 }
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0 }
     public enum WdExportFormat { wdExportFormatPDF = 17 }
     public enum WdExportOptimizeFor { wdExportOptimizeForPrint = 0 }
     public enum WdExportRange { wdExportAllDocument = 0 }
@@ -109,13 +109,14 @@ namespace Microsoft.Office.Interop.Word
             string path = Document.Real(FileName);
             string folder = Path.GetDirectoryName(path);
             string body = Document.ReadBody(path);
-            body = Regex.Replace(body, "(<img[^>]*?src=\")([^\"]+)\"", m => m.Groups[1].Value + Path.Combine(folder, WebUtility.UrlDecode(m.Groups[2].Value)) + "\"", RegexOptions.IgnoreCase);
+            body = Regex.Replace(body, Document.ImageSource, m => m.Groups[1].Value + Path.Combine(folder, WebUtility.UrlDecode(m.Groups[2].Value)) + "\"", RegexOptions.IgnoreCase);
             app.ActiveDocument.Body += body;
         }
     }
 
     public class Document
     {
+        internal const string ImageSource = "(<img[^>]*?src=\")([^\"]+)\"";
         private readonly Application app;
         private string path;
         private readonly string style;
@@ -156,13 +157,13 @@ namespace Microsoft.Office.Interop.Word
 
         public void Save()
         {
-            if (app.RaiseBeforeSave(this)) Write(path, IsHtml(path) ? WdSaveFormat.wdFormatHTML : (WdSaveFormat)2);
+            if (app.RaiseBeforeSave(this)) Write(path, IsHtml(path) ? WdSaveFormat.wdFormatHTML : WdSaveFormat.wdFormatText);
         }
 
         public void SaveAs(object FileName, object FileFormat = null)
         {
             string file = Path.GetFullPath(Real(FileName));
-            WdSaveFormat format = FileFormat is WdSaveFormat f ? f : (IsHtml(file) ? WdSaveFormat.wdFormatHTML : (WdSaveFormat)2);
+            WdSaveFormat format = FileFormat is WdSaveFormat f ? f : (IsHtml(file) ? WdSaveFormat.wdFormatHTML : WdSaveFormat.wdFormatText);
             Write(file, format);
             if (format != WdSaveFormat.wdFormatPDF) path = file;
         }
@@ -208,7 +209,7 @@ namespace Microsoft.Office.Interop.Word
                     // As Word does, the images the page shows go into "<name>_files" beside it.
                     string files = Path.GetFileNameWithoutExtension(file) + "_files";
                     string folder = Path.GetDirectoryName(path);
-                    body = Regex.Replace(body, "(<img[^>]*?src=\")([^\"]+)\"", m =>
+                    body = Regex.Replace(body, ImageSource, m =>
                     {
                         string image = Path.Combine(folder, WebUtility.UrlDecode(m.Groups[2].Value));
                         if (!File.Exists(image)) return m.Value;
