@@ -172,7 +172,7 @@ namespace eEditor
         {
             string name = "cover" + Path.GetExtension(image).ToLower();
             File.WriteAllBytes(FilePath + "OEBPS\\Images\\" + name, File.ReadAllBytes(image));
-            foreach (XmlElement n in opf.SelectNodes("//item[@id='cover']|//meta[@name='cover']"))
+            foreach (XmlElement n in opf.SelectNodes("//item[@id='cover']|//meta[@name='cover']").Cast<XmlElement>().ToList())
             {
                 n.ParentNode.RemoveChild(n);
             }
