@@ -244,8 +244,9 @@ namespace eEditor
                 document.SaveAs("" + outFileNme, Word.WdSaveFormat.wdFormatPDF);
                 result = true;
             }
-            catch
+            catch (Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show("PDF " + getLang.getString("generatefailed") + "\n" + ex.Message, Comm.ProductName);
             }
             finally
             {
@@ -499,7 +500,8 @@ namespace eEditor
 
                     // If the target cannot be replaced (for example it is open in a reader), the
                     // output falls back to a timestamped name in the same folder. If that move
-                    // also fails, the exception leaves this method.
+                    // also fails, the exception leaves this method. When the converter wrote
+                    // nothing, nothing is moved and the dialog below reports the failure.
                     try
                     {
                         if (File.Exists(outfilename))
@@ -514,7 +516,10 @@ namespace eEditor
                         // same prefix.
                         string newoutfilename = DateTime.Now.ToString("yyyyMMddhhmmss") + "_" + Path.GetFileName(outfilename);
                         outfilename = Path.GetDirectoryName(outfilename) + "\\" + newoutfilename;
-                        File.Move(newoutname, outfilename);
+                        if (File.Exists(newoutname))
+                        {
+                            File.Move(newoutname, outfilename);
+                        }
                     }
                     Globals.ThisAddIn.WriteLog("Converter result, moved file to start!");
                     Globals.ThisAddIn.WriteLog("Converter result, moved file to " + outfilename);
@@ -584,7 +589,12 @@ namespace eEditor
             if (SaveType.ToUpper() == "PDF")
             {
                 outfilename = functions.getOutputFilename(Globals.ThisAddIn.cche.curr_EPUB.Title, Globals.ThisAddIn.cche.curr_EPUB.Creator, "pdf");
-                this.buildpdf(outfilename);
+                // buildpdf shows its own dialog for a PDF it made; the one below reports a failure.
+                if (this.buildpdf(outfilename))
+                {
+                    this.ProcessingView(false);
+                    return;
+                }
 
             }
             else
@@ -633,17 +643,16 @@ namespace eEditor
 
                     string newoutname = functions.md5(Path.GetFileNameWithoutExtension(outfilename));
                     // The MD5 temp file sits next to the final output here, unlike buildfile,
-                    // which uses the cache folder. If the stem also appears in the directory part
-                    // of the path, that part is replaced too.
-                    newoutname = outfilename.Replace(Path.GetFileNameWithoutExtension(outfilename), newoutname);
+                    // which uses the cache folder.
+                    newoutname = Path.GetDirectoryName(outfilename) + "\\" + newoutname + Path.GetExtension(outfilename);
 
                     eCore_Converter.Converter
                      (Globals.ThisAddIn.cche.curr_EPUB.FilePath + "OEBPS\\"
                      + Globals.ThisAddIn.cche.curr_EPUB.OpsFileName + ".opf", newoutname);
-                    // The converted file is only moved if any existing output could be deleted;
-                    // otherwise the temp file stays in place.
+                    // The converted file is only moved if the converter wrote it and any existing
+                    // output could be deleted; otherwise the temp file stays in place.
                     bool shouldbuild = functions.DeleteFileSuccess(outfilename);
-                    if (shouldbuild)
+                    if (shouldbuild && File.Exists(newoutname))
                     {
                         File.Move(newoutname, outfilename);
                     }

@@ -43,6 +43,7 @@ namespace eEditor
             System.Diagnostics.Process proc = System.Diagnostics.Process.Start(s);
             proc.WaitForExit();
             int result = proc.ExitCode;
+            proc.Dispose();
 
             // Short pause after the converter exits, before the scratch folder is deleted.
             System.Threading.Thread.Sleep(200);

@@ -58,7 +58,7 @@ public class BuildTests
     }
 
     [Fact]
-    public void Converter_reports_a_clean_exit_without_output_as_0x1000201()
+    public void Converter_without_output_gives_0x1000201_and_a_failed_build_and_publish()
     {
         string input = Host.Books + "/novel.htm", converter = eCore_Converter.dll_addr.Replace('\\', '/') + "eCoreCmd.exe";
         File.Move(converter, converter + ".real");
@@ -67,6 +67,15 @@ public class BuildTests
             File.WriteAllText(converter, "#!/bin/sh\nexit 0\n");
             Process.Start("chmod", "+x " + converter).WaitForExit();
             Assert.Equal(0x1000201, eCore_Converter.Converter(input, Host.Books + "/out/none.epub"));
+            Publish(Host.Ribbon.btnBuildepub, "EPUB generation failed");
+            Host.Click(Host.Ribbon.btnPublish).Join();
+            foreach (string dialog in new[] { "eEditor.setcover", "eEditor.aut", "eEditor.BuildPath" })
+            {
+                Host.Press(Host.Find(dialog), "btnOK");
+            }
+            System.Windows.Forms.Form ok = Host.Find("eEditor.BuildOk");
+            Assert.Equal("EPUB generation failed", ok.Text);
+            Host.Close(ok);
         }
         finally
         {

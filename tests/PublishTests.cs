@@ -63,7 +63,6 @@ public class PublishTests
         {
             File.Delete(BuildTests.Output("pdf"));
             BuildTests.Publish(Host.Ribbon.btnPublish, "PDF has been published");
-            Host.Close(Host.Find("eEditor.BuildOk"));
             Assert.StartsWith("%PDF", File.ReadAllText(BuildTests.Output("pdf")));
         }
         finally
