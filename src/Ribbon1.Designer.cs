@@ -62,25 +62,25 @@ namespace eEditor
             // 
             this.groupProcessing.Items.Add(this.btnProcessing);
             this.groupProcessing.Visible = false;
-            this.btnImport.Click += new RibbonControlEventHandler(this.button1_Click);
+            this.btnImport.Click += new RibbonControlEventHandler(this.btnImport_Click);
             this.btnReading.Click += new RibbonControlEventHandler(this.btnReading_Click);
             this.btnPublish.Click += new RibbonControlEventHandler(this.btnPublish_Click);
-            this.btnSetcover.Click += new RibbonControlEventHandler(this.button4_Click);
-            this.btnAut.Click += new RibbonControlEventHandler(this.button5_Click);
-            this.btnNcx.Click += new RibbonControlEventHandler(this.button6_Click);
-            this.btnBuildepub.Click += new RibbonControlEventHandler(this.button9_Click);
-            this.btnBuildmobi.Click += new RibbonControlEventHandler(this.button10_Click);
-            this.btnSaveAsPDF.Click += new RibbonControlEventHandler(this.button11_Click);
-            this.btnSetting.Click += new RibbonControlEventHandler(this.button7_Click);
-            this.btnBrowseout.Click += new RibbonControlEventHandler(this.button8_Click);
-            this.btnAbout.Click += new RibbonControlEventHandler(this.button15_Click);
-            this.btnRegister.Click += new RibbonControlEventHandler(this.button16_Click);
+            this.btnSetcover.Click += new RibbonControlEventHandler(this.btnSetcover_Click);
+            this.btnAut.Click += new RibbonControlEventHandler(this.btnAut_Click);
+            this.btnNcx.Click += new RibbonControlEventHandler(this.btnNcx_Click);
+            this.btnBuildepub.Click += new RibbonControlEventHandler(this.btnBuildepub_Click);
+            this.btnBuildmobi.Click += new RibbonControlEventHandler(this.btnBuildmobi_Click);
+            this.btnSaveAsPDF.Click += new RibbonControlEventHandler(this.btnSaveAsPDF_Click);
+            this.btnSetting.Click += new RibbonControlEventHandler(this.btnSetting_Click);
+            this.btnBrowseout.Click += new RibbonControlEventHandler(this.btnBrowseout_Click);
+            this.btnAbout.Click += new RibbonControlEventHandler(this.btnAbout_Click);
+            this.btnRegister.Click += new RibbonControlEventHandler(this.btnRegister_Click);
             this.btnProcessing.Click += new RibbonControlEventHandler(this.btnProcessing_Click);
             // 
             // processing_timer
             // 
             this.processing_timer.Interval = 500;
-            this.processing_timer.Tick += new System.EventHandler(this.timer1_Tick);
+            this.processing_timer.Tick += new System.EventHandler(this.processing_timer_Tick);
             // 
             // import_opendialog
             // 

@@ -193,7 +193,7 @@ namespace eEditor
         }
 
 
-        private void button1_Click(object sender, RibbonControlEventArgs e)
+        private void btnImport_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
@@ -720,7 +720,7 @@ namespace eEditor
             this.ProcessingView(false);
         }
 
-        private void button11_Click(object sender, RibbonControlEventArgs e)
+        private void btnSaveAsPDF_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
@@ -730,7 +730,7 @@ namespace eEditor
             }
         }
 
-        private void button16_Click(object sender, RibbonControlEventArgs e)
+        private void btnRegister_Click(object sender, RibbonControlEventArgs e)
         {
             RegForm regForm = new RegForm();
             regForm.ShowDialog();
@@ -750,7 +750,7 @@ namespace eEditor
         /// Cycles ti from 0 to 4 and adds 0 to 4 dots to the label, so the animation repeats every
         /// five ticks.
         /// </summary>
-        private void timer1_Tick(object sender, EventArgs e)
+        private void processing_timer_Tick(object sender, EventArgs e)
         {
             // ti only grows past 4 between ticks, so resetting here keeps it in the 0 to 4 range
             // that the labels use.
@@ -782,7 +782,7 @@ namespace eEditor
             this.ti = this.ti + 1;
         }
 
-        private void button7_Click(object sender, RibbonControlEventArgs e)
+        private void btnSetting_Click(object sender, RibbonControlEventArgs e)
         {
             this.ProcessingView(true);
             config config = new config();
@@ -790,7 +790,7 @@ namespace eEditor
             this.ProcessingView(false);
         }
 
-        private void button8_Click(object sender, RibbonControlEventArgs e)
+        private void btnBrowseout_Click(object sender, RibbonControlEventArgs e)
         {
             string outpath = Globals.ThisAddIn.readIni("config", "OUTPath");
             if (!System.IO.Directory.Exists(outpath))
@@ -815,7 +815,7 @@ namespace eEditor
             }
         }
 
-        private void button6_Click(object sender, RibbonControlEventArgs e)
+        private void btnNcx_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
@@ -828,7 +828,7 @@ namespace eEditor
             }
         }
 
-        private void button5_Click(object sender, RibbonControlEventArgs e)
+        private void btnAut_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
@@ -840,7 +840,7 @@ namespace eEditor
             }
         }
 
-        private void button4_Click(object sender, RibbonControlEventArgs e)
+        private void btnSetcover_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
@@ -865,7 +865,7 @@ namespace eEditor
             }
         }
 
-        private void button15_Click(object sender, RibbonControlEventArgs e)
+        private void btnAbout_Click(object sender, RibbonControlEventArgs e)
         {
             About About = new About();
             About.ShowDialog();
@@ -882,7 +882,7 @@ namespace eEditor
             ProcessingView(false);
             Globals.ThisAddIn.WriteLog("markepub end!");
         }
-        private void button9_Click(object sender, RibbonControlEventArgs e)
+        private void btnBuildepub_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
@@ -900,7 +900,7 @@ namespace eEditor
             ProcessingView(false);
         }
 
-        private void button10_Click(object sender, RibbonControlEventArgs e)
+        private void btnBuildmobi_Click(object sender, RibbonControlEventArgs e)
         {
             if (saveBeforeAction())
             {
