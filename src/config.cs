@@ -14,26 +14,26 @@ namespace eEditor
     {
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.FolderBrowserDialog folderBrowser;
-        private System.Windows.Forms.TextBox txtBox;
+        private System.Windows.Forms.TextBox txtOutPath;
         private System.Windows.Forms.Label lbloutput;
         private System.Windows.Forms.Button btnBrowse;
         private System.Windows.Forms.Label lblfilename;
         private System.Windows.Forms.Label lblbooktype;
         private System.Windows.Forms.Button btnConfirm;
-        private System.Windows.Forms.ListBox lBox;
-        private System.Windows.Forms.ListBox lName;
+        private System.Windows.Forms.ListBox lstSaveType;
+        private System.Windows.Forms.ListBox lstSaveFileName;
 
         public config()
         {
             InitializeComponent();
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnConfirm_Click(object sender, EventArgs e)
         {
             // When the form is shown with ShowDialog, this closes it after the handler returns, so
             // the settings below are still written first.
             DialogResult = DialogResult.OK;
-            string OutputPath = txtBox.Text;
+            string OutputPath = txtOutPath.Text;
             // An empty or missing path falls back to the documents folder, so a nonexistent folder
             // is never saved.
             if (!System.IO.Directory.Exists(OutputPath))
@@ -41,8 +41,8 @@ namespace eEditor
                 OutputPath = eCore_Converter.MyDocumentspath;
             }
             Globals.ThisAddIn.writeIni("config", "OUTPath", OutputPath); 
-            Globals.ThisAddIn.writeIni("config", "SaveFileName", lName.Text);
-            Globals.ThisAddIn.writeIni("config", "SaveType", lBox.Text.ToString());
+            Globals.ThisAddIn.writeIni("config", "SaveFileName", lstSaveFileName.Text);
+            Globals.ThisAddIn.writeIni("config", "SaveType", lstSaveType.Text.ToString());
             Ribbon1 rib = Globals.Ribbons.GetRibbon<Ribbon1>();
             rib.ribbonShow(true);
         }
@@ -50,12 +50,12 @@ namespace eEditor
         private void config_Load(object sender, EventArgs e)
         {
             // The path can only be changed through the Browse dialog.
-            this.txtBox.ReadOnly = true;
-            this.txtBox.Text = Globals.ThisAddIn.readIni("config", "OUTPath");            
+            this.txtOutPath.ReadOnly = true;
+            this.txtOutPath.Text = Globals.ThisAddIn.readIni("config", "OUTPath");            
             // Setting Text selects the item with exactly that text; a saved value that matches no
             // item leaves nothing selected.
-            lName.Text = Globals.ThisAddIn.readIni("config", "SaveFileName");
-            this.lBox.Text=Globals.ThisAddIn.readIni("config", "SaveType");
+            lstSaveFileName.Text = Globals.ThisAddIn.readIni("config", "SaveFileName");
+            this.lstSaveType.Text=Globals.ThisAddIn.readIni("config", "SaveType");
             lbloutput.Text = getLang.getString("outputpath");
             lblfilename.Text = getLang.getString("filename");
             lblbooktype.Text = getLang.getString("booktype");
@@ -64,11 +64,11 @@ namespace eEditor
             this.Text = Resources.Resource.setting;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnBrowse_Click(object sender, EventArgs e)
         {
             if (folderBrowser.ShowDialog() == DialogResult.OK)
             {
-                txtBox.Text = folderBrowser.SelectedPath;
+                txtOutPath.Text = folderBrowser.SelectedPath;
             }
         }
 
@@ -84,22 +84,22 @@ namespace eEditor
         private void InitializeComponent()
         {
             this.folderBrowser = new System.Windows.Forms.FolderBrowserDialog();
-            this.txtBox = new System.Windows.Forms.TextBox();
+            this.txtOutPath = new System.Windows.Forms.TextBox();
             this.lbloutput = new System.Windows.Forms.Label();
             this.btnBrowse = new System.Windows.Forms.Button();
             this.lblfilename = new System.Windows.Forms.Label();
             this.lblbooktype = new System.Windows.Forms.Label();
             this.btnConfirm = new System.Windows.Forms.Button();
-            this.lBox = new System.Windows.Forms.ListBox();
-            this.lName = new System.Windows.Forms.ListBox();
+            this.lstSaveType = new System.Windows.Forms.ListBox();
+            this.lstSaveFileName = new System.Windows.Forms.ListBox();
             this.SuspendLayout();
             // 
-            // txtBox
+            // txtOutPath
             // 
-            this.txtBox.Location = new System.Drawing.Point(110, 47);
-            this.txtBox.Name = "txtBox";
-            this.txtBox.Size = new System.Drawing.Size(260, 21);
-            this.txtBox.TabIndex = 0;
+            this.txtOutPath.Location = new System.Drawing.Point(110, 47);
+            this.txtOutPath.Name = "txtOutPath";
+            this.txtOutPath.Size = new System.Drawing.Size(260, 21);
+            this.txtOutPath.TabIndex = 0;
             // 
             // lbloutput
             // 
@@ -119,7 +119,7 @@ namespace eEditor
             this.btnBrowse.TabIndex = 2;
             this.btnBrowse.Text = "Browse";
             this.btnBrowse.UseVisualStyleBackColor = true;
-            this.btnBrowse.Click += new System.EventHandler(this.button1_Click);
+            this.btnBrowse.Click += new System.EventHandler(this.btnBrowse_Click);
             // 
             // lblfilename
             // 
@@ -149,48 +149,48 @@ namespace eEditor
             this.btnConfirm.TabIndex = 8;
             this.btnConfirm.Text = "Confirm";
             this.btnConfirm.UseVisualStyleBackColor = true;
-            this.btnConfirm.Click += new System.EventHandler(this.button2_Click);
+            this.btnConfirm.Click += new System.EventHandler(this.btnConfirm_Click);
             // 
-            // lBox
+            // lstSaveType
             // 
-            this.lBox.FormattingEnabled = true;
-            this.lBox.ItemHeight = 12;
-            this.lBox.Items.AddRange(new object[] {
+            this.lstSaveType.FormattingEnabled = true;
+            this.lstSaveType.ItemHeight = 12;
+            this.lstSaveType.Items.AddRange(new object[] {
             "EPUB",
             "MOBI",
             "AZW",
             "PDF"});
-            this.lBox.Location = new System.Drawing.Point(110, 178);
-            this.lBox.Name = "lBox";
-            this.lBox.Size = new System.Drawing.Size(216, 64);
-            this.lBox.TabIndex = 10;
+            this.lstSaveType.Location = new System.Drawing.Point(110, 178);
+            this.lstSaveType.Name = "lstSaveType";
+            this.lstSaveType.Size = new System.Drawing.Size(216, 64);
+            this.lstSaveType.TabIndex = 10;
             // 
-            // lName
+            // lstSaveFileName
             // 
-            this.lName.FormattingEnabled = true;
-            this.lName.ItemHeight = 12;
-            this.lName.Items.AddRange(new object[] {
+            this.lstSaveFileName.FormattingEnabled = true;
+            this.lstSaveFileName.ItemHeight = 12;
+            this.lstSaveFileName.Items.AddRange(new object[] {
             "yy-mm-dd-hh",
             "title-author",
             "the same as \"word file name\""});
-            this.lName.Location = new System.Drawing.Point(110, 96);
-            this.lName.Name = "lName";
-            this.lName.Size = new System.Drawing.Size(216, 52);
-            this.lName.TabIndex = 11;
+            this.lstSaveFileName.Location = new System.Drawing.Point(110, 96);
+            this.lstSaveFileName.Name = "lstSaveFileName";
+            this.lstSaveFileName.Size = new System.Drawing.Size(216, 52);
+            this.lstSaveFileName.TabIndex = 11;
             // 
             // config
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(480, 327);
-            this.Controls.Add(this.lName);
-            this.Controls.Add(this.lBox);
+            this.Controls.Add(this.lstSaveFileName);
+            this.Controls.Add(this.lstSaveType);
             this.Controls.Add(this.btnConfirm);
             this.Controls.Add(this.lblbooktype);
             this.Controls.Add(this.lblfilename);
             this.Controls.Add(this.btnBrowse);
             this.Controls.Add(this.lbloutput);
-            this.Controls.Add(this.txtBox);
+            this.Controls.Add(this.txtOutPath);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "config";

@@ -37,8 +37,8 @@ public class StartTests
     {
         Thread click = Host.Click(Host.Ribbon.btnSetting);
         System.Windows.Forms.Form config = Host.Find("eEditor.config");
-        Host.Do(config, "lBox", c => ((System.Windows.Forms.ListBox)c).SelectedItem = "PDF");
-        Host.Do(config, "lName", c => ((System.Windows.Forms.ListBox)c).SelectedItem = "yy-mm-dd-hh");
+        Host.Do(config, "lstSaveType", c => ((System.Windows.Forms.ListBox)c).SelectedItem = "PDF");
+        Host.Do(config, "lstSaveFileName", c => ((System.Windows.Forms.ListBox)c).SelectedItem = "yy-mm-dd-hh");
         Host.Press(config, "btnConfirm");
         click.Join();
         try
