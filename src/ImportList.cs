@@ -57,7 +57,7 @@ namespace eEditor
             {
                 if ((bool)row.Cells[2].Tag)
                 {
-                    Globals.ThisAddIn.cche.impotrfile((string)row.Cells[0].Tag);
+                    Globals.ThisAddIn.cche.importfile((string)row.Cells[0].Tag);
                     row.Cells[2].Value = "Imported";
                 }
             }

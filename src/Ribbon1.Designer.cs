@@ -15,7 +15,7 @@ namespace eEditor
             this.btnImport = this.Factory.CreateRibbonButton();
             this.btnReading = this.Factory.CreateRibbonButton();
             this.btnPublish = this.Factory.CreateRibbonButton();
-            this.groupPubhish = this.Factory.CreateRibbonGroup();
+            this.groupPublish = this.Factory.CreateRibbonGroup();
             this.btnSetcover = this.Factory.CreateRibbonButton();
             this.btnAut = this.Factory.CreateRibbonButton();
             this.btnNcx = this.Factory.CreateRibbonButton();
@@ -32,7 +32,7 @@ namespace eEditor
             this.processing_timer = new System.Windows.Forms.Timer(this.components);
             this.import_opendialog = new System.Windows.Forms.OpenFileDialog();
             this.tab1.Groups.Add(this.groupimport);
-            this.tab1.Groups.Add(this.groupPubhish);
+            this.tab1.Groups.Add(this.groupPublish);
             this.tab1.Groups.Add(this.groupOthers);
             this.tab1.Groups.Add(this.groupProcessing);
             // 
@@ -42,16 +42,16 @@ namespace eEditor
             this.groupimport.Items.Add(this.btnReading);
             this.groupimport.Items.Add(this.btnPublish);
             // 
-            // groupPubhish
+            // groupPublish
             // 
-            this.groupPubhish.Items.Add(this.btnSetcover);
-            this.groupPubhish.Items.Add(this.btnAut);
-            this.groupPubhish.Items.Add(this.btnNcx);
-            this.groupPubhish.Items.Add(this.btnBuildepub);
-            this.groupPubhish.Items.Add(this.btnBuildmobi);
-            this.groupPubhish.Items.Add(this.btnSaveAsPDF);
-            this.groupPubhish.Items.Add(this.btnSetting);
-            this.groupPubhish.Items.Add(this.btnBrowseout);
+            this.groupPublish.Items.Add(this.btnSetcover);
+            this.groupPublish.Items.Add(this.btnAut);
+            this.groupPublish.Items.Add(this.btnNcx);
+            this.groupPublish.Items.Add(this.btnBuildepub);
+            this.groupPublish.Items.Add(this.btnBuildmobi);
+            this.groupPublish.Items.Add(this.btnSaveAsPDF);
+            this.groupPublish.Items.Add(this.btnSetting);
+            this.groupPublish.Items.Add(this.btnBrowseout);
             // 
             // groupOthers
             // 

@@ -25,7 +25,7 @@ namespace eEditor
         internal RibbonGroup groupOthers;
         internal RibbonButton btnAbout;
         internal RibbonButton btnRegister;
-        internal RibbonGroup groupPubhish;
+        internal RibbonGroup groupPublish;
         internal RibbonButton btnBuildepub;
         internal RibbonButton btnBuildmobi;
         internal RibbonButton btnSaveAsPDF;
@@ -139,7 +139,7 @@ namespace eEditor
             this.btnRegister.Label = getLang.getString("register");
             this.btnProcessing.Label = getLang.getString("processing");
             this.groupimport.Label = getLang.getString("groupimport") + "/" + eEditor.Resources.Resource.publish;
-            this.groupPubhish.Label = getLang.getString("publish");
+            this.groupPublish.Label = getLang.getString("publish");
             this.groupOthers.Label = getLang.getString("others");
             this.groupProcessing.Label = getLang.getString("publishing");
         }
@@ -171,7 +171,7 @@ namespace eEditor
         private bool importfile(Word.Application word, string filename)
         {
 
-            Globals.ThisAddIn.cche.impotrfile(filename);
+            Globals.ThisAddIn.cche.importfile(filename);
 
             return true;
         }
@@ -234,14 +234,14 @@ namespace eEditor
             }
         }
 
-        private bool buildPdf1(string outFileNme)
+        private bool buildPdf1(string outFileName)
         {
             bool result = false;
 
             try
             {
                 Word.Document document = Globals.ThisAddIn.Application.ActiveDocument;
-                document.SaveAs("" + outFileNme, Word.WdSaveFormat.wdFormatPDF);
+                document.SaveAs("" + outFileName, Word.WdSaveFormat.wdFormatPDF);
                 result = true;
             }
             catch (Exception ex)

@@ -17,7 +17,7 @@ namespace eEditor
         }
 
         /// <summary>Inserts a file into the active document; an .epub page by page, in its spine's order.</summary>
-        public void impotrfile(string file)
+        public void importfile(string file)
         {
             if (Path.GetExtension(file).ToLower() == ".epub")
             {
