@@ -241,7 +241,7 @@ namespace eEditor
             try
             {
                 Word.Document document = Globals.ThisAddIn.Application.ActiveDocument;
-                document.SaveAs("" + outFileName, Word.WdSaveFormat.wdFormatPDF);
+                document.SaveAs(outFileName, Word.WdSaveFormat.wdFormatPDF);
                 result = true;
             }
             catch (Exception ex)
@@ -384,7 +384,7 @@ namespace eEditor
                 BuildOk BuildOk = new BuildOk();
                 BuildOk.linklblOpen.Text = getLang.getString("openfile");
                 BuildOk.Text = "PDF " + getLang.getString("haspublished");
-                BuildOk.lblPublished.Text = "PDF " + getLang.getString("haspublished"); ;
+                BuildOk.lblPublished.Text = "PDF " + getLang.getString("haspublished");
                 BuildOk.picShow.Image = Properties.Resources.pdffile;
                 BuildOk.linklblOpen.Tag = outFileName;
                 BuildOk.ShowDialog();
@@ -415,7 +415,7 @@ namespace eEditor
             Globals.ThisAddIn.WriteLog("buildepub() start");
             Globals.ThisAddIn.WriteLog("Globals.ThisAddIn.Application.ActiveDocument：" + Globals.ThisAddIn.Application.ActiveDocument.FullName);
             Word.Document doc = Globals.ThisAddIn.Application.ActiveDocument;
-            Globals.ThisAddIn.WriteLog("buildepub()：doc：" + doc.FullName.ToString());
+            Globals.ThisAddIn.WriteLog("buildepub()：doc：" + doc.FullName);
             string filename = "WordFliter_" + String.Format("{0:yyyyMMdd}", DateTime.Now);
             // Cache file names carry only the date, so two builds on the same day reuse and
             // overwrite the same .html file and .files folder in the cache directory.

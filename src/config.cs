@@ -42,9 +42,8 @@ namespace eEditor
             }
             Globals.ThisAddIn.writeIni("config", "OUTPath", OutputPath); 
             Globals.ThisAddIn.writeIni("config", "SaveFileName", lstSaveFileName.Text);
-            Globals.ThisAddIn.writeIni("config", "SaveType", lstSaveType.Text.ToString());
-            Ribbon1 rib = Globals.Ribbons.GetRibbon<Ribbon1>();
-            rib.ribbonShow(true);
+            Globals.ThisAddIn.writeIni("config", "SaveType", lstSaveType.Text);
+            Globals.Ribbons.GetRibbon<Ribbon1>().ribbonShow(true);
         }
 
         private void config_Load(object sender, EventArgs e)
