@@ -234,7 +234,7 @@ namespace eEditor
             }
         }
 
-        private bool buildPdf1(string outFileName)
+        private bool saveAsPdf(string outFileName)
         {
             bool result = false;
 
@@ -256,7 +256,7 @@ namespace eEditor
             return result;
         }
 
-        private bool buildPdf2(string outFileName)
+        private bool saveCopyAsPdf(string outFileName)
         {
             bool result = false;
             Word.Application WdApp = new Word.Application();
@@ -287,7 +287,7 @@ namespace eEditor
             return result;
         }
 
-        private bool buildPdf3(string outFileName)
+        private bool exportCopyAsPdf(string outFileName)
         {
             bool result = false;
             object missing = Type.Missing;
@@ -378,7 +378,7 @@ namespace eEditor
             }
 
 
-            bool result = buildPdf1(outFileName);
+            bool result = saveAsPdf(outFileName);
             if (result)
             {
                 BuildOk BuildOk = new BuildOk();
