@@ -22,25 +22,25 @@ namespace eEditor
             functions.CreateDirectory(tempPath);
             functions.CreateDirectory(Path.GetDirectoryName(outPath));
 
-            System.Diagnostics.ProcessStartInfo s = new System.Diagnostics.ProcessStartInfo();
-            s.FileName = dll_addr + "\\eCoreCmd.exe";
-            s.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            s.CreateNoWindow = false;
-            string strTemp = " c ";
-            strTemp += "\"" + inPath + "\"";
-            strTemp += " ";
-            strTemp += "\"" + outPath + "\"";
-            strTemp += " ";
-            strTemp += "\"" + tempPath + "\"";
-            strTemp += " ";
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+            startInfo.FileName = dll_addr + "\\eCoreCmd.exe";
+            startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+            startInfo.CreateNoWindow = false;
+            string arguments = " c ";
+            arguments += "\"" + inPath + "\"";
+            arguments += " ";
+            arguments += "\"" + outPath + "\"";
+            arguments += " ";
+            arguments += "\"" + tempPath + "\"";
+            arguments += " ";
             // The converter is passed an empty fourth argument.
-            strTemp += "\"\"";
-            s.Arguments = strTemp;
-            s.WorkingDirectory = dll_addr.TrimEnd('\\');
+            arguments += "\"\"";
+            startInfo.Arguments = arguments;
+            startInfo.WorkingDirectory = dll_addr.TrimEnd('\\');
 
-            Globals.ThisAddIn.WriteLog("eCoreCmd.exe" + strTemp);
+            Globals.ThisAddIn.WriteLog("eCoreCmd.exe" + arguments);
 
-            System.Diagnostics.Process proc = System.Diagnostics.Process.Start(s);
+            System.Diagnostics.Process proc = System.Diagnostics.Process.Start(startInfo);
             proc.WaitForExit();
             int result = proc.ExitCode;
             proc.Dispose();
